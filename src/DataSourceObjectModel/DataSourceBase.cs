@@ -4,7 +4,6 @@ using System.Text;
 using System.IO.Ports;
 using System.Threading;
 using OceanSevenCalibration.Errors;
-using OceanSevenCalibration.Specifications;
 using System.Globalization;
 
 namespace OceanSevenCalibration.DataSourceObjectModel
@@ -230,8 +229,8 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             {
                 _dataSourceNotify = notifyObject;
                 bool b = ConnectToDevice();
-                DataSourceStatus = b ? DATASOURCESTATUS.CONNECTED : DATASOURCESTATUS.CONNECTIONFAILED;
-                notifyObject.OnConnect(this, b ? ERROR.SUCCESS : ERROR.FAILURE);
+                DataSourceStatus = b ? DATASOURCESTATUS.CONNECTED : DATASOURCESTATUS.DISCONNECTED;
+                notifyObject.OnConnect(this, b ? ERROR.NO_ERROR : ERROR.CONNECT_ERROR);
             }
         }// end of Connect method
         /// <summary>

@@ -4,13 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
-using System.Windows;
-using System.Windows.Controls;
 using System.IO.Ports;
-using OceanSevenCalibration.Instrumentation;
 using OceanSevenCalibration.Logger;
-using OceanSevenCalibration.FileFormats;
-using OceanSevenCalibration.Library;
 using OceanSevenCalibration.Errors;
 
 #endregion //Using Directives

@@ -202,7 +202,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 //
                 if (ReadThread != null)
                 {
-                    if (!ReadThread.Join(base.WAKEUPDELAY))
+                    if (!ReadThread.Join(WAKEUPDELAY))
                         ReadThread.Abort();
                     ReadThread = null;
                 }

@@ -69,7 +69,7 @@ namespace OceanSevenCalibration.Logger
         /// <param name="entryMessage">The message text that needs to be logged</param>
         /// <param name="objException">The exception that is associated with the method, from where this is being called</param>
         /// <returns>true, if this method succeeds</returns>
-        public static bool LogRoutine(EventLogEntryType entryType, string entryMessage, Exception objException)
+        public static bool LogRoutine(EventLogEntryType entryType, string entryMessage, Exception objException = null)
         {
             // The mode is read once on entry, so a change to BLogType during a call only affects
             // later calls.
