@@ -6,6 +6,7 @@ using OceanSevenCalibration.ViewModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace OceanSevenCalibration.View
 {
@@ -35,7 +36,14 @@ namespace OceanSevenCalibration.View
 
     private void Connect_Click(object sender, RoutedEventArgs e)
     {
+      if ((this.DataContext as ViewModelMain) != null)
+        (this.DataContext as ViewModelMain).ConnectCommand.Execute(null);
+    }
 
+    private void CommPortCollection_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+      if ((this.DataContext as ViewModelMain) != null)
+        (this.DataContext as ViewModelMain).PreviewMouseLeftButtonDownCommand.Execute(null);
     }
   }
 }

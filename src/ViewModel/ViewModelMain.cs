@@ -795,6 +795,7 @@ namespace OceanSevenCalibration.ViewModel
                 // Update status
                 ConnectStatus = DATASOURCESTATUS.CONNECTED;
                 ApplicationStatus = "Status: connected";
+                ProbeName = dataSource.DataSourceName;
 
                 // Enable Double Sensors if present
                 if (dataSource.DataSourceInfo.ParaListSS.Contains<string>("082"))
