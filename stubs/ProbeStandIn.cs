@@ -12,17 +12,10 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using OceanSevenCalibration.DataSourceObjectModel;
 
 namespace OceanSevenCalibration.Stubs
 {
-    public enum ProbeModel
-    {
-        OS3XXCTD,
-        OS307OEMTEMP,
-        OS307OEMCOND,
-        OS307OEMTEMPPRESS
-    }
-
     public class ProbeStandIn : IDisposable
     {
         private const byte CTRLT = 0x14;
@@ -36,7 +29,7 @@ namespace OceanSevenCalibration.Stubs
         private Thread _streamThread;
         private string _protocol = "03";
 
-        public ProbeModel Model { get; set; }
+        public DATASOURCETYPE Model { get; set; }
         public string Address { get; set; } = "1";
         // CTD: serial number; OS307: the id its info answer ends with.
         public string Serial { get; set; } = "070-1234567";
@@ -50,7 +43,7 @@ namespace OceanSevenCalibration.Stubs
         public bool SpoilNext { get; set; }
         public int StreamIntervalMs { get; set; } = 30;
 
-        public ProbeStandIn(ProbeModel model, string deviceEnd)
+        public ProbeStandIn(DATASOURCETYPE model, string deviceEnd)
         {
             Model = model;
             _port = new SerialPort(deviceEnd, 9600, Parity.None, 8, StopBits.One);
@@ -71,7 +64,7 @@ namespace OceanSevenCalibration.Stubs
 
         private bool IsCtd
         {
-            get { return Model == ProbeModel.OS3XXCTD; }
+            get { return Model == DATASOURCETYPE.OS3XXCTD; }
         }
 
         private void ReadCommands()

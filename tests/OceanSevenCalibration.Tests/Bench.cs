@@ -28,7 +28,7 @@ namespace OceanSevenCalibration.Tests
         public readonly BlockingCollection<FieldData> Data = new BlockingCollection<FieldData>();
         public DataSourceBase Source;
 
-        public Bench(ProbeModel model)
+        public Bench(DATASOURCETYPE model)
         {
             AppParameterTable.Fill();
             Directory.CreateDirectory(_folder);

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using OceanSevenCalibration.DataSourceObjectModel;
 using OceanSevenCalibration.Errors;
-using OceanSevenCalibration.Stubs;
 using Xunit;
 
 namespace OceanSevenCalibration.Tests
@@ -32,7 +31,7 @@ namespace OceanSevenCalibration.Tests
         [InlineData(false)]
         public void CtdConnectsStreamsDecodedFramesAndDisconnects(bool protocol06)
         {
-            using (Bench bench = new Bench(ProbeModel.OS3XXCTD))
+            using (Bench bench = new Bench(DATASOURCETYPE.OS3XXCTD))
             {
                 bench.Probe.SupportsProtocol06 = protocol06;
                 bench.Probe.Codes = CtdCodes;
@@ -66,12 +65,12 @@ namespace OceanSevenCalibration.Tests
         }
 
         [Theory]
-        [InlineData(ProbeModel.OS307OEMTEMP, DATASOURCETYPE.OS307OEMTEMP, "OS307 OEM Temp", new[] { 21.5f })]
-        [InlineData(ProbeModel.OS307OEMCOND, DATASOURCETYPE.OS307OEMCOND, "OS307 OEM Cond", new[] { 48.25f })]
-        [InlineData(ProbeModel.OS307OEMTEMPPRESS, DATASOURCETYPE.OS307OEMTEMPPRESS, "OS307 OEM Temp Press", new[] { 21.5f, 103.75f })]
-        public void Os307StreamsItsRawValuesAndRefusesLinesWithTheWrongItemCount(ProbeModel model, DATASOURCETYPE type, string name, float[] raw)
+        [InlineData(DATASOURCETYPE.OS307OEMTEMP, "OS307 OEM Temp", new[] { 21.5f })]
+        [InlineData(DATASOURCETYPE.OS307OEMCOND, "OS307 OEM Cond", new[] { 48.25f })]
+        [InlineData(DATASOURCETYPE.OS307OEMTEMPPRESS, "OS307 OEM Temp Press", new[] { 21.5f, 103.75f })]
+        public void Os307StreamsItsRawValuesAndRefusesLinesWithTheWrongItemCount(DATASOURCETYPE type, string name, float[] raw)
         {
-            using (Bench bench = new Bench(model))
+            using (Bench bench = new Bench(type))
             {
                 bench.Probe.Address = "3";
                 bench.Probe.Serial = "OEM0042";
