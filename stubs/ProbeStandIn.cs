@@ -37,6 +37,8 @@ namespace OceanSevenCalibration.Stubs
         // CTD: parameter codes in SS order, with the coefficients of each.
         public string[] Codes { get; set; } = new string[0];
         public double[][] Coefficients { get; set; } = new double[0][];
+        // CTD: the long name of each code, sent with its coefficients.
+        public string[] Names { get; set; } = new string[0];
         // CTD: one raw reading per code; OS307: the values each stream line carries.
         public float[] Raw { get; set; } = new float[0];
         // Spoils the next frame's checksum (CTD) or item count (OS307).
@@ -159,7 +161,7 @@ namespace OceanSevenCalibration.Stubs
         private string CalibrationAnswer(int index)
         {
             string code = Codes[index];
-            string name = "Par" + code;
+            string name = Names[index];
             string coefficients = string.Join(" ", Coefficients[index].Select(c => c.ToString("R", InvC)));
             if (_protocol == "06")
                 return "CA " + code + " " + name + " " + Coefficients[index].Length.ToString(InvC) + " 2026-01-15 " + coefficients;
@@ -259,7 +261,8 @@ namespace OceanSevenCalibration.Stubs
             Write(line + "\r\n");
         }
 
-        private void Write(string text)
+        // Also sends a line of the test's own, between two stream lines.
+        public void Write(string text)
         {
             lock (_port) _port.Write(text);
         }

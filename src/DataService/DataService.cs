@@ -129,14 +129,15 @@ namespace OceanSevenCalibration.DataService
 
       // Runs on its own thread like Connect, so the caller returns before the source has stopped;
       // the final state arrives later through the disconnect event.
+      DataSourceBase dataSource = _dataSource;
       Thread thdDisconnect = new Thread(
         () =>
         {
           try
           {
-            _dataSource.DataSourceStatus = DATASOURCESTATUS.DISCONNECTING;
+            dataSource.DataSourceStatus = DATASOURCESTATUS.DISCONNECTING;
 
-            _dataSource.Disconnect();
+            dataSource.Disconnect();
           }
           catch (Exception ex)
           {

@@ -501,28 +501,28 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     {
                         //P
                         fieldData.Pressure = Convert.ToDouble(pP.CurrentValue, InvC);
-                        fieldData.PressureRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pP));
+                        fieldData.PressureRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pP), InvC);
                     }
 
                     if (pT != null)
                     {
                         //T
                         fieldData.Temperature = Convert.ToDouble(pT.CurrentValue, InvC);
-                        fieldData.TemperatureRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pT));
+                        fieldData.TemperatureRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pT), InvC);
                     }
 
                     if (pTDouble != null)
                     {
                         //TempDouble
                         fieldData.TemperatureDouble = Convert.ToDouble(pTDouble.CurrentValue, InvC);
-                        fieldData.TemperatureDoubleRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pTDouble));
+                        fieldData.TemperatureDoubleRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pTDouble), InvC);
                        
                     }
                     if (pC != null)
                     {
                         //C
                         fieldData.Conductivity = Convert.ToDouble(pC.CurrentValue, InvC);
-                        fieldData.ConductivityRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pC));
+                        fieldData.ConductivityRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pC), InvC);
                     }
 
 
@@ -530,7 +530,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     {
                         //Cond Double
                         fieldData.ConductivityDouble = Convert.ToDouble(pCDouble.CurrentValue, InvC);
-                        fieldData.ConductivityDoubleRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pCDouble));
+                        fieldData.ConductivityDoubleRaw = Convert.ToDouble(dataSourceDataConverter.DecodeRawValue(pCDouble), InvC);
                     }
                 }
             }
@@ -874,8 +874,8 @@ namespace OceanSevenCalibration.DataSourceObjectModel
 
             try
             {
-                //check if there is 'ER'
-                if (resStr.Contains("ER"))
+                //check if the answer is 'ER'
+                if (ExtractWord(resStr, 1) == "ER")
                 {
                     if (DataSourceParameters.DataSourceParameterDictionary.TryGetValue(int.Parse(parameterId, InvC), out curField))
                     {
@@ -953,8 +953,8 @@ namespace OceanSevenCalibration.DataSourceObjectModel
 
             try
             {
-                //check if there is 'ER'
-                if (resStr.Contains("ER"))
+                //check if the answer is 'ER'
+                if (ExtractWord(resStr, 1) == "ER")
                 {
                     if (DataSourceParameters.DataSourceParameterDictionary.TryGetValue(int.Parse(parameterId, InvC), out curField))
                     {

@@ -266,19 +266,19 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         fieldData = new FieldData();
                         if ((outStr.Length >= 3) && (DataSourceType == DATASOURCETYPE.OS307OEMTEMPPRESS))   // OEM Temperature Pressure
                         {
-                            fieldData.TemperatureRaw = Convert.ToDouble(outStr[1]);
-                            fieldData.PressureRaw = Convert.ToDouble(outStr[2]);
+                            fieldData.TemperatureRaw = Convert.ToDouble(outStr[1], InvC);
+                            fieldData.PressureRaw = Convert.ToDouble(outStr[2], InvC);
                         }
                         else   // OEM Temperature OEM Conductivity
                         {
                             if ((outStr.Length >= 2) && (DataSourceType == DATASOURCETYPE.OS307OEMTEMP))
                             {
-                                fieldData.TemperatureRaw = Convert.ToDouble(outStr[1]);
+                                fieldData.TemperatureRaw = Convert.ToDouble(outStr[1], InvC);
                             }
                             else
                                 if ((outStr.Length >= 2) && (DataSourceType == DATASOURCETYPE.OS307OEMCOND))
                                 {
-                                    fieldData.ConductivityRaw = Convert.ToDouble(outStr[1]);
+                                    fieldData.ConductivityRaw = Convert.ToDouble(outStr[1], InvC);
                                 }
                         }
                     }
@@ -296,6 +296,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             }
             catch (Exception e)
             {
+                fieldData = null;
                 OceanSevenCalibration.Logger.Log.LogRoutine(EventLogEntryType.Error, "[ExtractingData] - Exception", e);
             }
 

@@ -186,7 +186,7 @@ namespace OceanSevenCalibration.Logger
                 // A null resolver stops the loader from fetching external DTDs or entities
                 // referenced by the file.
                 xMLDoc.XmlResolver = null;
-                xMLDoc.Load(objFileStream);
+                using (objFileStream) xMLDoc.Load(objFileStream);
                 XmlNodeList nodeList = xMLDoc.GetElementsByTagName(strTagName);
                 // Only the first LoggingEnabled element anywhere in the document counts; if there
                 // is none, Item(0) returns null, the dereference throws, and the catch returns
@@ -267,12 +267,13 @@ namespace OceanSevenCalibration.Logger
         {
             bool bStatus = false;
             string strTemp = string.Empty;
+            StreamWriter objStreamWriter = null;
 
             try
             {
                 // The true argument appends, so the file grows across runs; a new writer is opened
                 // and closed for every message.
-                sw = new StreamWriter(strPathName, true);
+                sw = objStreamWriter = new StreamWriter(strPathName, true);
 
                 // Each entry is a block. It starts with the message. When an exception is given,
                 // the source, the method, the entry type with the exception message, and the stack
@@ -300,6 +301,8 @@ namespace OceanSevenCalibration.Logger
             }
             catch (Exception)
             {
+                if (objStreamWriter != null)
+                    objStreamWriter.Dispose();
                 bStatus = false;
             }
 
@@ -349,8 +352,7 @@ namespace OceanSevenCalibration.Logger
         {
             try
             {
-                int x = strLogPath.Trim().LastIndexOf("\\");
-                string strPath = strLogPath.Trim().Substring(0, x);
+                string strPath = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strLogPath.Trim()));
 
                 //If Directory dose not exist create the directory
                 if (!System.IO.Directory.Exists(strPath))
@@ -394,7 +396,7 @@ namespace OceanSevenCalibration.Logger
                 if (y > 0)
                     tmpPath2 = tmpPath.Substring(0, y);
 
-                string strFinalPath = tmpPath2.Replace("bin", "");
+                string strFinalPath = tmpPath2.EndsWith("\\bin") ? tmpPath2.Substring(0, tmpPath2.Length - 3) : tmpPath2;
 
                 return strFinalPath;
             }

@@ -564,7 +564,7 @@ namespace OceanSevenCalibration.ViewModel
                     // Calibration file name
                     string fileName = dlg.FileName;
 
-                    if (!string.IsNullOrEmpty(fileName) && !CondDoubleIsEnabled && !TempDoubleIsEnabled)
+                    if (!string.IsNullOrEmpty(fileName) && !(CondDoubleIsEnabled && TempDoubleIsEnabled))
                     {
                         StreamWriter outputFile = new StreamWriter(fileName, false);
 
@@ -614,6 +614,8 @@ namespace OceanSevenCalibration.ViewModel
                 // Log
                 OceanSevenCalibration.Logger.Log.LogRoutine(EventLogEntryType.Error,
                   "[SaveMeasuresCommand] - Exception ", exc); 
+                MessageBox.Show("The calibration file could not be saved: " + exc.Message, "OceanSevenCalibration",
+                    MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
         

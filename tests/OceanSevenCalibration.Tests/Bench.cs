@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
@@ -26,11 +27,14 @@ namespace OceanSevenCalibration.Tests
         public readonly ProbeStandIn Probe;
         public readonly DataService.DataService Service = new DataService.DataService();
         public readonly BlockingCollection<FieldData> Data = new BlockingCollection<FieldData>();
+        public readonly BlockingCollection<ERROR> DataErrors = new BlockingCollection<ERROR>();
         public DataSourceBase Source;
 
-        public Bench(DATASOURCETYPE model)
+        /// <param name="culture">The culture of the threads the program starts; empty is invariant.</param>
+        public Bench(DATASOURCETYPE model, string culture)
         {
             AppParameterTable.Fill();
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo(culture);
             Directory.CreateDirectory(_folder);
             string programEnd = Path.Combine(_folder, "program");
             string deviceEnd = Path.Combine(_folder, "device");
@@ -53,6 +57,8 @@ namespace OceanSevenCalibration.Tests
             {
                 if (sourceData is FieldData fieldData)
                     Data.Add(fieldData);
+                if (error != ERROR.NO_ERROR)
+                    DataErrors.Add(error);
             };
             Service.Subscribe(notify);
         }
@@ -107,6 +113,7 @@ namespace OceanSevenCalibration.Tests
         public void Dispose()
         {
             Service.Unsubscribe();
+            CultureInfo.DefaultThreadCurrentCulture = null;
             Probe.Dispose();
             _socat.Kill();
             _socat.WaitForExit();

@@ -11,10 +11,8 @@ namespace OceanSevenCalibration.Tests
         [Fact]
         public void LogRoutineAppendsMessageAndExceptionToTheLogFile()
         {
-            // LoggingStatus.Config beside the test assembly enables logging. The logger's folder check
-            // looks for backslashes, so on Linux the file must exist first.
+            // LoggingStatus.Config beside the test assembly enables logging.
             string path = Path.Combine(Path.GetTempPath(), "OceanSevenCalibrationLog-" + Guid.NewGuid() + ".txt");
-            File.WriteAllText(path, string.Empty);
             Log.LogFilePath = path;
             Exception thrown;
             try { throw new InvalidOperationException("port lost"); }
@@ -30,6 +28,9 @@ namespace OceanSevenCalibration.Tests
                 Assert.Contains("Error: port lost", text);
                 Assert.Contains("Stack Trace\t: ", text);
                 Assert.True(text.IndexOf("[Test] - second", StringComparison.Ordinal) > text.IndexOf("port lost", StringComparison.Ordinal));
+
+                // Each call closes the config file it read: nothing else holds it now.
+                using (new FileStream(Path.Combine(AppContext.BaseDirectory, "LoggingStatus.Config"), FileMode.Open, FileAccess.Read, FileShare.None)) { }
             }
             finally
             {

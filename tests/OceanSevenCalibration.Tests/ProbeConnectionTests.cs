@@ -9,6 +9,8 @@ namespace OceanSevenCalibration.Tests
     public class ProbeConnectionTests
     {
         private static readonly string[] CtdCodes = { "000", "001", "002", "082", "083" };
+        // Names such as these hold the letters of an ER answer.
+        private static readonly string[] CtdNames = { "PRESSURE", "TEMPERATURE", "CONDUCTIVITY", "TEMPERATURE2", "CONDUCTIVITY2" };
         private static readonly double[][] CtdCoefficients =
         {
             new[] { 0.5, 2.0, 0.01, 0.001, 0.0001, 0.3, 0.2, 1.5 },
@@ -25,16 +27,18 @@ namespace OceanSevenCalibration.Tests
         }
 
         // DataSourceObject.ConnectToDevice waits 10 s for the probe to wake up, so each case
-        // also spoils a frame and disconnects on the one connect.
+        // also spoils a frame and disconnects on the one connect. A culture with a decimal comma
+        // must not change the probe's readings.
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void CtdConnectsStreamsDecodedFramesAndDisconnects(bool protocol06)
+        [InlineData(true, "")]
+        [InlineData(false, "de-DE")]
+        public void CtdConnectsStreamsDecodedFramesAndDisconnects(bool protocol06, string culture)
         {
-            using (Bench bench = new Bench(DATASOURCETYPE.OS3XXCTD))
+            using (Bench bench = new Bench(DATASOURCETYPE.OS3XXCTD, culture))
             {
                 bench.Probe.SupportsProtocol06 = protocol06;
                 bench.Probe.Codes = CtdCodes;
+                bench.Probe.Names = CtdNames;
                 bench.Probe.Coefficients = CtdCoefficients;
                 bench.Probe.Raw = CtdRaw;
 
@@ -65,12 +69,12 @@ namespace OceanSevenCalibration.Tests
         }
 
         [Theory]
-        [InlineData(DATASOURCETYPE.OS307OEMTEMP, "OS307 OEM Temp", new[] { 21.5f })]
-        [InlineData(DATASOURCETYPE.OS307OEMCOND, "OS307 OEM Cond", new[] { 48.25f })]
-        [InlineData(DATASOURCETYPE.OS307OEMTEMPPRESS, "OS307 OEM Temp Press", new[] { 21.5f, 103.75f })]
-        public void Os307StreamsItsRawValuesAndRefusesLinesWithTheWrongItemCount(DATASOURCETYPE type, string name, float[] raw)
+        [InlineData(DATASOURCETYPE.OS307OEMTEMP, "OS307 OEM Temp", new[] { 21.5f }, "")]
+        [InlineData(DATASOURCETYPE.OS307OEMCOND, "OS307 OEM Cond", new[] { 48.25f }, "")]
+        [InlineData(DATASOURCETYPE.OS307OEMTEMPPRESS, "OS307 OEM Temp Press", new[] { 21.5f, 103.75f }, "de-DE")]
+        public void Os307StreamsItsRawValuesAndRefusesLinesWithTheWrongItemCount(DATASOURCETYPE type, string name, float[] raw, string culture)
         {
-            using (Bench bench = new Bench(type))
+            using (Bench bench = new Bench(type, culture))
             {
                 bench.Probe.Address = "3";
                 bench.Probe.Serial = "OEM0042";
@@ -89,6 +93,12 @@ namespace OceanSevenCalibration.Tests
                 uint failed = os307.FailedRealTimeDataCount;
                 bench.Probe.SpoilNext = true;
                 bench.WaitForCountAboveThenData(() => os307.FailedRealTimeDataCount, failed);
+
+                // A line with the right items but a value that is no number gives no data.
+                bench.Probe.Write("@3!" + string.Concat(raw.Select(r => " ---")) + "\r\n");
+                ERROR error;
+                Assert.True(bench.DataErrors.TryTake(out error, 5000), "no data error");
+                Assert.Equal(ERROR.GETDATA_ERROR, error);
 
                 bench.Disconnect();
                 Assert.Equal("#3S", bench.Probe.Received.Last());
