@@ -308,7 +308,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             {
                 if (param.CalibrationDataList.Count > 0)
                 {
-                    value = Polynomial(5, param, dictionary);
+                    value = Polynomial(COEFFICIENTCOUNT, param, dictionary);
                     value = (Convert.ToDouble(value, InvC)
                                 - Convert.ToDouble(param.CalibrationDataList[7], InvC)).ToString(InvC).Trim();
 
@@ -351,7 +351,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -373,7 +373,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -451,7 +451,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -473,7 +473,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve conductivity base parameter within dictionary
-                if (dictionary.TryGetValue(89, out condParam))
+                if (dictionary.TryGetValue((int)eParameterCode.CONDUCTIVITY_CELL, out condParam))
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -569,7 +569,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -591,7 +591,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve conductivity base parameter within dictionary
-                if (dictionary.TryGetValue(89, out condParam))
+                if (dictionary.TryGetValue((int)eParameterCode.CONDUCTIVITY_CELL, out condParam))
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -688,7 +688,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -710,7 +710,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -835,7 +835,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -857,7 +857,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(82, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATUREDOUBLE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -879,7 +879,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve conductivity base parameter within dictionary
-                if (dictionary.TryGetValue(83, out condParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.CONDUCTIVITYDOUBLE, out condParam))
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1006,7 +1006,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1210,7 +1210,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1232,7 +1232,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1330,7 +1330,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve salinity base parameter within dictionary
-                if (dictionary.TryGetValue(4, out salParam))
+                if (dictionary.TryGetValue((int)eParameterCode.SALINITY, out salParam))
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1352,7 +1352,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1374,7 +1374,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve O2sat base parameter within dictionary
-                if (dictionary.TryGetValue(239, out o2SatParam))
+                if (dictionary.TryGetValue((int)eParameterCode.O2SAT_NO_GAIN, out o2SatParam))
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1387,7 +1387,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         bValue2 = o2SatParam.CurrentValue;
                     }
                 }
-                else if (dictionary.TryGetValue(6, out o2SatParam))
+                else if (dictionary.TryGetValue((int)eParameterCode.O2SAT, out o2SatParam))
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1478,7 +1478,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve salinity base parameter within dictionary
-                if (dictionary.TryGetValue(4, out salParam))
+                if (dictionary.TryGetValue((int)eParameterCode.SALINITY, out salParam))
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1500,7 +1500,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1522,7 +1522,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve O2sat base parameter within dictionary
-                if (dictionary.TryGetValue(239, out o2SatParam))
+                if (dictionary.TryGetValue((int)eParameterCode.O2SAT_NO_GAIN, out o2SatParam))
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1535,7 +1535,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         bValue2 = o2SatParam.CurrentValue;
                     }
                 }
-                else if (dictionary.TryGetValue(6, out o2SatParam))
+                else if (dictionary.TryGetValue((int)eParameterCode.O2SAT, out o2SatParam))
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1709,7 +1709,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve salinity base parameter within dictionary
-                if (dictionary.TryGetValue(4, out salParam))
+                if (dictionary.TryGetValue((int)eParameterCode.SALINITY, out salParam))
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1731,7 +1731,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1753,7 +1753,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1853,7 +1853,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve salinity base parameter within dictionary
-                if (dictionary.TryGetValue(4, out salParam))
+                if (dictionary.TryGetValue((int)eParameterCode.SALINITY, out salParam))
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1875,7 +1875,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -1897,7 +1897,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -2001,7 +2001,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -2111,7 +2111,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve salinity base parameter within dictionary
-                if (dictionary.TryGetValue(4, out salParam))
+                if (dictionary.TryGetValue((int)eParameterCode.SALINITY, out salParam))
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -2133,7 +2133,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -2155,7 +2155,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 // Retrieve pressure base parameter within dictionary
-                if (dictionary.TryGetValue(0, out pressParam))
+                if (dictionary.TryGetValue((int)eParameterCode.PRESSURE, out pressParam))
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -2318,7 +2318,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
 
             try
             {
-                if (dictionary.TryGetValue(2, out condParam))
+                if (dictionary.TryGetValue((int)eParameterCode.CONDUCTIVITY, out condParam))
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
@@ -2377,7 +2377,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
             try
             {
                 // Retrieve temperature base parameter within dictionary
-                if (dictionary.TryGetValue(1, out tempParam))
+                if (dictionary.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out tempParam))
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {

@@ -128,7 +128,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     DataSourceSerialPort.Open();
                 }
                 DataSourceSerialPort.ReadTimeout = MAXANSWERTIME;
-                DataSourceSerialPort.WriteTimeout = 500;
+                DataSourceSerialPort.WriteTimeout = MAXWRITECHARTIME;
 
                 //wake up ctd
                 if (WakeUpCtd(WAKEUPDELAY))
@@ -438,7 +438,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 DataSourceInfo dataSource = this.DataSourceInfo;
                 Dictionary<int, ProbeParameter> d = dataSource.ProbeParameterDictionary;
 
-                d.TryGetValue(0, out pP);
+                d.TryGetValue((int)SENSOR_CODE.PRESSURE, out pP);
                 if (pP != null)
                 {
                     for (int i = 0; i < int.Parse(pP.RawDataLength, InvC); i++)
@@ -448,7 +448,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     pP.CurrentValue = dataSourceDataConverter.DecodeValue(pP, d);
                 }
 
-                d.TryGetValue(1, out pT);
+                d.TryGetValue((int)SENSOR_CODE.TEMPERATURE, out pT);
 
                 if (pT != null)
                 {
@@ -459,7 +459,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     pT.CurrentValue = dataSourceDataConverter.DecodeValue(pT, d);
                 }
 
-                d.TryGetValue(2, out pC);
+                d.TryGetValue((int)SENSOR_CODE.CONDUCTIVITY, out pC);
 
                 if (pC != null)
                 {
@@ -472,7 +472,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
                 ////added support for CHIPOD parameters
-                d.TryGetValue(82, out pTDouble);
+                d.TryGetValue((int)SENSOR_CODE.TEMPERATUREDOUBLE, out pTDouble);
                 if (pTDouble != null)
                 {
                     for (int i = 0; i < int.Parse(pTDouble.RawDataLength, InvC); i++)
@@ -483,7 +483,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 }
 
 
-                d.TryGetValue(83, out pCDouble);
+                d.TryGetValue((int)SENSOR_CODE.CONDUCTIVITYDOUBLE, out pCDouble);
                 if (pCDouble != null)
                 {
                     for (int i = 0; i < int.Parse(pCDouble.RawDataLength, InvC); i++)
@@ -643,7 +643,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         DataSourceSerialPort.DiscardInBuffer();
                     }
                 }
-                while (!bIsAttention && attemptCount < 10);
+                while (!bIsAttention && attemptCount < MAXGETATTENTIONRETRY);
                 return bIsAttention;
             }
             catch (Exception exc)
@@ -674,7 +674,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         }
                     }
                     attemptCount++;
-                } while (!bCmdExecutedProperly && attemptCount < 3);
+                } while (!bCmdExecutedProperly && attemptCount < REPEATCOMMANDRETRY);
                 return bCmdExecutedProperly;
 
             }
@@ -979,7 +979,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 parameterId = ExtractWord(resStr, 2);
                 longName = ExtractWord(resStr, 3);
                 html = ExtractWord(resStr, 4);
-                if (int.TryParse(html, out qtyCalData) && strCmd == "CA" && qtyCalData <= 12 && wordIndex == (5 + qtyCalData))
+                if (int.TryParse(html, out qtyCalData) && strCmd == "CA" && qtyCalData <= MAXCALIBRATIONDATACOUNT && wordIndex == (5 + qtyCalData))
                 {
                     if (DataSourceParameters.DataSourceParameterDictionary.TryGetValue(int.Parse(parameterId, InvC), out curField))
                     {
@@ -1033,7 +1033,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 comStr = ExtractWord(resStr, 1);
                 wordIndex = WordNumber(resStr);
                 wordIndex -= 1;
-                if (wordIndex > 0 && wordIndex <= 64)
+                if (wordIndex > 0 && wordIndex <= MAXDataSourceParameterCOUNT)
                 {
                     probe.ParaListSS = new string[wordIndex];
                     for (int i = 0; i < wordIndex; i++)

@@ -77,7 +77,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
 
                 // assigning device reading attributes
                 DataSourceSerialPort.ReadTimeout = MAXANSWERTIME;
-                DataSourceSerialPort.WriteTimeout = 500;
+                DataSourceSerialPort.WriteTimeout = MAXWRITECHARTIME;
 
                 // getting source id for data source
                 if (GetAttention())
@@ -392,7 +392,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     }
 
                 }
-                while (!retStatus && retryCount < 10);
+                while (!retStatus && retryCount < MAXGETATTENTIONRETRY);
 
                 return retStatus;
 
@@ -440,7 +440,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     else
                         break;
                 }
-                while (retryCount < 3);		//repeat 3 times if not pass
+                while (retryCount < REPEATCOMMANDRETRY);		//repeat 3 times if not pass
 
                 return ret;
             }
