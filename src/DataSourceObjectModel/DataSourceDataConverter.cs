@@ -355,9 +355,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -377,9 +375,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue2 = val;
+                        pressParam.CurrentValue = bValue2 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -455,9 +451,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -477,9 +471,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        condParam.CurrentValue = val = DecodeValue(condParam, dictionary);
-                        bValue2 = val;
+                        condParam.CurrentValue = bValue2 = DecodeValue(condParam, dictionary);
                     }
                     else if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -490,9 +482,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        condParam.CurrentValue = val = DecodeValue(condParam, dictionary);
-                        bValue2 = val;
+                        condParam.CurrentValue = bValue2 = DecodeValue(condParam, dictionary);
 
                         double d = Convert.ToDouble(bValue2, InvC);
                         d *= 1000.0;
@@ -573,9 +563,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -595,9 +583,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        condParam.CurrentValue = val = DecodeValue(condParam, dictionary);
-                        bValue2 = val;
+                        condParam.CurrentValue = bValue2 = DecodeValue(condParam, dictionary);
                     }
                     else if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -608,9 +594,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        condParam.CurrentValue = val = DecodeValue(condParam, dictionary);
-                        bValue2 = val;
+                        condParam.CurrentValue = bValue2 = DecodeValue(condParam, dictionary);
 
                         double d = Convert.ToDouble(bValue2, InvC);
                         d *= 1000.0;
@@ -692,9 +676,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue1 = val;
+                        pressParam.CurrentValue = bValue1 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -714,9 +696,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue2 = val;
+                        tempParam.CurrentValue = bValue2 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -736,9 +716,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        condParam.CurrentValue = val = DecodeValue(condParam, dictionary);
-                        bValue3 = val;
+                        condParam.CurrentValue = bValue3 = DecodeValue(condParam, dictionary);
                     }
                     else if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -839,9 +817,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue2 = val;
+                        pressParam.CurrentValue = bValue2 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -861,9 +837,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -883,9 +857,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        condParam.CurrentValue = val = DecodeValue(condParam, dictionary);
-                        bValue3 = val;
+                        condParam.CurrentValue = bValue3 = DecodeValue(condParam, dictionary);
                     }
                     else if (condParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1104,9 +1076,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (phParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        phParam.CurrentValue = val = DecodeValue(phParam, dictionary);
-                        bValue1 = val;
+                        phParam.CurrentValue = bValue1 = DecodeValue(phParam, dictionary);
                     }
                     else if (phParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1117,9 +1087,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (phParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        phParam.CurrentValue = val = DecodeValue(phParam, dictionary);
-                        bValue1 = val;
+                        phParam.CurrentValue = bValue1 = DecodeValue(phParam, dictionary);
                     }
                     else if (phParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1139,9 +1107,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pHSedParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pHSedParam.CurrentValue = val = DecodeValue(pHSedParam, dictionary);
-                        bValue2 = val;
+                        pHSedParam.CurrentValue = bValue2 = DecodeValue(pHSedParam, dictionary);
                     }
                     else if (pHSedParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1214,9 +1180,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue2 = val;
+                        pressParam.CurrentValue = bValue2 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1236,9 +1200,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1334,9 +1296,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        salParam.CurrentValue = val = DecodeValue(salParam, dictionary);
-                        bValue3 = val;
+                        salParam.CurrentValue = bValue3 = DecodeValue(salParam, dictionary);
                     }
                     else if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1356,9 +1316,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1378,9 +1336,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        o2SatParam.CurrentValue = val = DecodeValue(o2SatParam, dictionary);
-                        bValue2 = val;
+                        o2SatParam.CurrentValue = bValue2 = DecodeValue(o2SatParam, dictionary);
                     }
                     else if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1391,9 +1347,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        o2SatParam.CurrentValue = val = DecodeValue(o2SatParam, dictionary);
-                        bValue2 = val;
+                        o2SatParam.CurrentValue = bValue2 = DecodeValue(o2SatParam, dictionary);
                     }
                     else if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1482,9 +1436,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        salParam.CurrentValue = val = DecodeValue(salParam, dictionary);
-                        bValue3 = val;
+                        salParam.CurrentValue = bValue3 = DecodeValue(salParam, dictionary);
                     }
                     else if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1504,9 +1456,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1526,9 +1476,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        o2SatParam.CurrentValue = val = DecodeValue(o2SatParam, dictionary);
-                        bValue2 = val;
+                        o2SatParam.CurrentValue = bValue2 = DecodeValue(o2SatParam, dictionary);
                     }
                     else if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1539,9 +1487,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        o2SatParam.CurrentValue = val = DecodeValue(o2SatParam, dictionary);
-                        bValue2 = val;
+                        o2SatParam.CurrentValue = bValue2 = DecodeValue(o2SatParam, dictionary);
                     }
                     else if (o2SatParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1713,9 +1659,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        salParam.CurrentValue = val = DecodeValue(salParam, dictionary);
-                        bValue3 = val;
+                        salParam.CurrentValue = bValue3 = DecodeValue(salParam, dictionary);
                     }
                     else if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1735,9 +1679,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1757,9 +1699,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue2 = val;
+                        pressParam.CurrentValue = bValue2 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1857,9 +1797,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        salParam.CurrentValue = val = DecodeValue(salParam, dictionary);
-                        bValue3 = val;
+                        salParam.CurrentValue = bValue3 = DecodeValue(salParam, dictionary);
                     }
                     else if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1879,9 +1817,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -1901,9 +1837,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue2 = val;
+                        pressParam.CurrentValue = bValue2 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2005,9 +1939,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue1 = val;
+                        pressParam.CurrentValue = bValue1 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2027,9 +1959,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (latitudeParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        latitudeParam.CurrentValue = val = DecodeValue(latitudeParam, dictionary);
-                        bValue2 = val;
+                        latitudeParam.CurrentValue = bValue2 = DecodeValue(latitudeParam, dictionary);
                     }
                     else if (latitudeParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2115,9 +2045,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        salParam.CurrentValue = val = DecodeValue(salParam, dictionary);
-                        bValue3 = val;
+                        salParam.CurrentValue = bValue3 = DecodeValue(salParam, dictionary);
                     }
                     else if (salParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2137,9 +2065,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2159,9 +2085,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        pressParam.CurrentValue = val = DecodeValue(pressParam, dictionary);
-                        bValue2 = val;
+                        pressParam.CurrentValue = bValue2 = DecodeValue(pressParam, dictionary);
                     }
                     else if (pressParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2381,9 +2305,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        tempParam.CurrentValue = val = DecodeValue(tempParam, dictionary);
-                        bValue1 = val;
+                        tempParam.CurrentValue = bValue1 = DecodeValue(tempParam, dictionary);
                     }
                     else if (tempParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {
@@ -2403,9 +2325,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 {
                     if (redoxParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Unready)
                     {
-                        string val;
-                        redoxParam.CurrentValue = val = DecodeValue(redoxParam, dictionary);
-                        bValue2 = val;
+                        redoxParam.CurrentValue = bValue2 = DecodeValue(redoxParam, dictionary);
                     }
                     else if (redoxParam.CurrentValueStatus == ProbeParameter.eCurrentValueStatus.Ready)
                     {

@@ -362,11 +362,10 @@ namespace OceanSevenCalibration.DataSourceObjectModel
 
                 if (DataSourceSerialPort.IsOpen)
                 {
-                    bool bIsCommandPerformed = false;
                     //stop sampling
                     if (ManageProbeCommand(eMsgHdrID.cm_SO, ""))
                     {
-                        if (!(bIsCommandPerformed = ManageProbeCommand(eMsgHdrID.cm_KP, "")))
+                        if (!ManageProbeCommand(eMsgHdrID.cm_KP, ""))
                         {
                            Log.LogRoutine(EventLogEntryType.Error,
                             "[CloseAllWorkerThreads] - Command KP failed for data source: " + this.DataSourceId, null);
@@ -630,7 +629,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         //wait for answer
                         resStr = DataSourceSerialPort.ReadLine();
                         // is answer "ER 000"?   
-                        bIsAttention = resStr.IndexOf("ER 000") != -1 ? true : false;
+                        bIsAttention = resStr.IndexOf("ER 000") != -1;
                     }
                     catch (Exception)
                     {
@@ -1025,7 +1024,6 @@ namespace OceanSevenCalibration.DataSourceObjectModel
         private bool CheckSS(string resStr, DataSourceInfo probe)
         {
             string comStr = string.Empty;
-            string wordStr = string.Empty;
             int wordIndex = 0;
             bool correctParameters = true;
             try
@@ -1066,8 +1064,6 @@ namespace OceanSevenCalibration.DataSourceObjectModel
         #region CheckTS
         private bool CheckTS(string resStr)
         {
-            string comStr = string.Empty;
-            string wordStr = string.Empty;
             try
             {
                 int value;
@@ -1129,8 +1125,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 wordStr = ExtractWord(resStr, 2);
                 if (comStr == "SN" && (wordStr.IndexOf('-') == 3) && (wordStr.Length == 11))
                 {
-                    DataSourceInfo dsTemp = probe;
-                    dsTemp.SerialNumber = wordStr = DataSourceId = ExtractWord(resStr, 2);
+                    probe.SerialNumber = DataSourceId = wordStr;
                     DataSourceName = this.DataSourceDescription + " " + this.DataSourceId;
                     bResult = true;
                 }

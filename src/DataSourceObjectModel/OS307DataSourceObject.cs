@@ -148,7 +148,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                         rnIn = DataSourceSerialPort.ReadLine();
                         _rawRealTimeDataCount++;
                         // verify data
-                        if (VerifyData(rnIn, DataSourceType) == true)
+                        if (VerifyData(rnIn, DataSourceType))
                         {
                             // get the data 
                             FieldData fieldData;
@@ -251,7 +251,6 @@ namespace OceanSevenCalibration.DataSourceObjectModel
         private FieldData ExtractingData(string data)
         {
             FieldData fieldData = null;
-            string tempStr = string.Empty;
 
             try
             {
@@ -366,7 +365,6 @@ namespace OceanSevenCalibration.DataSourceObjectModel
         {
             int retryCount = 0;
             bool retStatus = false;
-            string inputData = string.Empty;
 
             try
             {
