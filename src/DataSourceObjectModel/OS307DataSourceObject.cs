@@ -29,7 +29,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
         private string[] aCommandStr = { "", "I", "R", "S", "V", ""};
 
         // RESPONSE_HEADER_SIZE: defines starting delimiter char count (1) + data source address char count (1) + the command acknowledgement char count (1)
-        private static readonly int RESPONSE_HEADER_SIZE = "@".Length + "1".Length + "!".Length;
+        private static readonly int RESPONSE_HEADER_SIZE = RESPONSE_STARTING_DELIMITER.Length + "1".Length + COMMAND_ACKNOWLEDGED.Length;
 
         // raw real time data received count
         private uint _rawRealTimeDataCount = 0;
@@ -260,7 +260,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 if (outStr.Length > 0)
                 {
                    // make sure data source sends an ack to input command
-                    if (outStr[0].IndexOf("@" + DataSourceAddress + "!") != -1)
+                    if (outStr[0].IndexOf(RESPONSE_STARTING_DELIMITER + DataSourceAddress + COMMAND_ACKNOWLEDGED) != -1)
                     {
                         fieldData = new FieldData();
                         if ((outStr.Length >= 3) && (DataSourceType == DATASOURCETYPE.OS307OEMTEMPPRESS))   // OEM Temperature Pressure
@@ -339,7 +339,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                 word = ExtractWord(inputData, 1);
 
                 // verify data source ID
-                if (word.IndexOf("@" + DataSourceAddress + "!") != -1)
+                if (word.IndexOf(RESPONSE_STARTING_DELIMITER + DataSourceAddress + COMMAND_ACKNOWLEDGED) != -1)
                 {
                     return true;
                 }
@@ -587,7 +587,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     word5 = ExtractWord(resStr, 5);
 
                     // verify data source ID
-                    if (word.IndexOf("@" + DataSourceAddress + "!") != -1)
+                    if (word.IndexOf(RESPONSE_STARTING_DELIMITER + DataSourceAddress + COMMAND_ACKNOWLEDGED) != -1)
                     {
                         // assign data source ID
                         DataSourceId = word5;
@@ -631,7 +631,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     // get data source ID / address
                     word = ExtractWord(resStr, 1);
                     // verify data source ID
-                    if (word.IndexOf("@" + DataSourceAddress + "!") != -1)
+                    if (word.IndexOf(RESPONSE_STARTING_DELIMITER + DataSourceAddress + COMMAND_ACKNOWLEDGED) != -1)
                     {
                         return true;
                     }
@@ -670,7 +670,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     word = ExtractWord(resStr, 1);
                     word2 = ExtractWord(resStr, 2);
                     // verify data source ID
-                    if (word.IndexOf("@" + DataSourceAddress + "!") != -1)
+                    if (word.IndexOf(RESPONSE_STARTING_DELIMITER + DataSourceAddress + COMMAND_ACKNOWLEDGED) != -1)
                     {
                         if (word2 == "000")
                             return true;
@@ -711,7 +711,7 @@ namespace OceanSevenCalibration.DataSourceObjectModel
                     word = ExtractWord(resStr, 1);
                     word2 = ExtractWord(resStr, 2);
                     // verify data source ID
-                    if (word.IndexOf("@" + DataSourceAddress + "!") != -1)
+                    if (word.IndexOf(RESPONSE_STARTING_DELIMITER + DataSourceAddress + COMMAND_ACKNOWLEDGED) != -1)
                     {
                         if (word2 == "000")
                             return true;
