@@ -266,7 +266,6 @@ namespace OceanSevenCalibration.Logger
         private static bool WriteLog(string strPathName, EventLogEntryType entryType, string entryMessage, Exception objException)
         {
             bool bStatus = false;
-            string strTemp = string.Empty;
             StreamWriter objStreamWriter = null;
 
             try
